@@ -1,0 +1,16 @@
+CREATE DATABASE IF NOT EXISTS costControl CHARACTER SET utf8mb4;
+USE costControl;
+
+CREATE TABLE IF NOT EXISTS `Users` (
+  `userId` INT AUTO_INCREMENT PRIMARY KEY,
+  `login` VARCHAR(100) NOT NULL,
+  `password` VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS `costs` (
+  `userId` INT NOT NULL,
+  `category` VARCHAR(50) NOT NULL,
+  `price` FLOAT NOT NULL,
+  `time` DATETIME NOT NULL,
+  `description` TEXT
+);
