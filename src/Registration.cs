@@ -25,6 +25,12 @@ namespace FinancialControl
             string loginUser = loginTextBox.Text;
             string passwordUser = passwordTextBox.Text;
 
+            if (loginUser == "" || passwordUser == "")
+            {
+                MessageBox.Show("Введите логин и пароль");
+                return;
+            }
+
             DB dB = new DB();
 
             MySqlCommand command = new MySqlCommand("SELECT COUNT(*) FROM `Users` WHERE `login` = @uL", dB.GetConnection());
@@ -32,9 +38,7 @@ namespace FinancialControl
 
             dB.openConnection();
 
-            if (loginUser == "" || passwordUser == "")
-                MessageBox.Show("Введите логин и пароль");
-            else if (Convert.ToInt32(command.ExecuteScalar()) > 0)
+            if (Convert.ToInt32(command.ExecuteScalar()) > 0)
                 MessageBox.Show("Этот логин уже занят");
             else
             {
