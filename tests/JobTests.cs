@@ -50,9 +50,7 @@ namespace FinancialControl.Tests
             Registration registration = Ui.Shown<Registration>();
             Ui.Find<TextBox>(registration, "loginTextBox").Text = login;
             Ui.Find<TextBox>(registration, "passwordTextBox").Text = password;
-            List<string> messages = Ui.Messages(() => Ui.Click(registration, "registrationButton"));
-            registration.Close();
-            return messages;
+            return Ui.Messages(() => Ui.Click(registration, "registrationButton"));
         }
 
         static AddingCost OpenAddingCost()
@@ -96,9 +94,13 @@ namespace FinancialControl.Tests
             string login = NewLogin();
 
             Assert.Equal(new[] { "Введите логин и пароль" }, Register(login, ""));
+            Ui.Shown<Registration>().Close();
+            Assert.True(autorization.Visible);
             Assert.Equal(new[] { "Аккаунт создан" }, Register(login, "secret"));
+            Assert.Null(Ui.Shown<Registration>());
             Assert.True(autorization.Visible);
             Assert.Equal(new[] { "Этот логин уже занят" }, Register(login, "other"));
+            Ui.Shown<Registration>().Close();
             Assert.Equal(1L, Ui.Sql("SELECT COUNT(*) FROM `Users` WHERE `login` = @0", login));
 
             Assert.Equal(new[] { "Успешная авторизация" }, LogIn(login, "secret"));
