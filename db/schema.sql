@@ -4,7 +4,8 @@ USE costControl;
 CREATE TABLE IF NOT EXISTS `Users` (
   `userId` INT AUTO_INCREMENT PRIMARY KEY,
   `login` VARCHAR(100) NOT NULL,
-  `password` VARCHAR(100) NOT NULL
+  `password` VARCHAR(100) NOT NULL,
+  `salt` VARBINARY(16) NOT NULL
 );
 
 CREATE TABLE IF NOT EXISTS `costs` (

@@ -29,6 +29,12 @@ namespace FinancialControl
 
             DB dB = new DB();
 
+            MySqlCommand saltCommand = new MySqlCommand("SELECT `salt` FROM `Users` WHERE `login` = @uL", dB.GetConnection());
+            saltCommand.Parameters.Add("@uL", MySqlDbType.VarChar).Value = loginUser;
+            dB.openConnection();
+            passwordUser = DB.HashPassword(passwordUser, saltCommand.ExecuteScalar() as byte[] ?? new byte[16]);
+            dB.closeConnection();
+
             DataTable table = new DataTable();
 
             MySqlDataAdapter adapter = new MySqlDataAdapter();

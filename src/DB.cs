@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
 
@@ -23,6 +25,13 @@ namespace FinancialControl
         public MySqlConnection GetConnection()
         {
             return connection;
+        }
+
+        // A password is kept only as its PBKDF2 hash with the user's own random salt.
+        public static string HashPassword(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(password, salt, 600000, HashAlgorithmName.SHA256))
+                return Convert.ToBase64String(pbkdf2.GetBytes(32));
         }
     }
 }

@@ -107,7 +107,7 @@ namespace FinancialControl
         private void priceField_KeyPress(object sender, KeyPressEventArgs e)
         {
             char currentSymbol = e.KeyChar;
-            if (!Char.IsDigit(currentSymbol))
+            if (!Char.IsDigit(currentSymbol) && currentSymbol != '\b')
             {
                 e.Handled = true;
             }
@@ -118,7 +118,7 @@ namespace FinancialControl
             if (selectedCategory == -1)
                 MessageBox.Show("Выберите категорию");
 
-            else if (priceField.Text == "")
+            else if (!float.TryParse(priceField.Text, out float price))
                 MessageBox.Show("Введите цену");
             else
             {
@@ -128,7 +128,7 @@ namespace FinancialControl
                 
                 command.Parameters.Add("@uI", MySqlDbType.Int32).Value = DataBasic.userId;
                 command.Parameters.Add("@c", MySqlDbType.VarChar).Value = DataBasic.categoryName[selectedCategory];
-                command.Parameters.Add("@p", MySqlDbType.Float).Value = float.Parse(priceField.Text);
+                command.Parameters.Add("@p", MySqlDbType.Float).Value = price;
                 command.Parameters.Add("@t", MySqlDbType.DateTime).Value = DateTime.Now;
                 command.Parameters.Add("@d", MySqlDbType.VarChar).Value = descriptionField.Text;
 

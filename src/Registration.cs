@@ -2,6 +2,7 @@ using MySql.Data.MySqlClient;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 
 namespace FinancialControl
@@ -42,9 +43,14 @@ namespace FinancialControl
                 MessageBox.Show("Этот логин уже занят");
             else
             {
-                command = new MySqlCommand("INSERT INTO `Users`(`login`, `password`) VALUES(@uL, @uP)", dB.GetConnection());
+                byte[] salt = new byte[16];
+                using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+                    random.GetBytes(salt);
+
+                command = new MySqlCommand("INSERT INTO `Users`(`login`, `password`, `salt`) VALUES(@uL, @uP, @s)", dB.GetConnection());
                 command.Parameters.Add("@uL", MySqlDbType.VarChar).Value = loginUser;
-                command.Parameters.Add("@uP", MySqlDbType.VarChar).Value = passwordUser;
+                command.Parameters.Add("@uP", MySqlDbType.VarChar).Value = DB.HashPassword(passwordUser, salt);
+                command.Parameters.Add("@s", MySqlDbType.VarBinary).Value = salt;
                 command.ExecuteNonQuery();
 
                 MessageBox.Show("Аккаунт создан");

@@ -39,7 +39,7 @@ namespace FinancialControl.Tests
         int NewUserLoggedIn()
         {
             string login = NewLogin();
-            Ui.Sql("INSERT INTO `Users`(`login`, `password`) VALUES(@0, @1)", login, "secret");
+            Register(login, "secret");
             Assert.Equal(new[] { "Успешная авторизация" }, LogIn(login, "secret"));
             return DataBasic.userId;
         }
@@ -77,9 +77,9 @@ namespace FinancialControl.Tests
         public void LogInOpensMainOnlyWithTheRightPassword()
         {
             string login = NewLogin();
-            Ui.Sql("INSERT INTO `Users`(`login`, `password`) VALUES(@0, @1)", login, "secret");
+            Register(login, "secret");
 
-            Assert.Equal(new[] { "Неверный логин или пароль" }, LogIn(login, "wrong"));
+            Assert.Equal(new[] { "Неверный логин или пароль" }, LogIn(login, "Secret"));
             Assert.Null(Ui.Shown<Main>());
 
             Assert.Equal(new[] { "Успешная авторизация" }, LogIn(login, "secret"));
@@ -102,6 +102,7 @@ namespace FinancialControl.Tests
             Assert.Equal(new[] { "Этот логин уже занят" }, Register(login, "other"));
             Ui.Shown<Registration>().Close();
             Assert.Equal(1L, Ui.Sql("SELECT COUNT(*) FROM `Users` WHERE `login` = @0", login));
+            Assert.NotEqual("secret", Ui.Sql("SELECT `password` FROM `Users` WHERE `login` = @0", login));
 
             Assert.Equal(new[] { "Успешная авторизация" }, LogIn(login, "secret"));
         }
@@ -115,15 +116,17 @@ namespace FinancialControl.Tests
             Assert.Equal(new[] { "Выберите категорию" }, AddCost(addingCost, "120", "такси"));
             ChooseCategory(addingCost, 2);
             Assert.Equal(new[] { "Введите цену" }, AddCost(addingCost, "", "такси"));
+            Assert.Equal(new[] { "Введите цену" }, AddCost(addingCost, "12a", "такси"));
             Assert.Equal(0L, Ui.Sql("SELECT COUNT(*) FROM `costs` WHERE `userId` = @0", userId));
 
             var letter = new KeyPressEventArgs('a');
             var digit = new KeyPressEventArgs('7');
+            var backspace = new KeyPressEventArgs('\b');
             MethodInfo keyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
-            keyPress.Invoke(Ui.Find<TextBox>(addingCost, "priceField"), new object[] { letter });
-            keyPress.Invoke(Ui.Find<TextBox>(addingCost, "priceField"), new object[] { digit });
+            foreach (var key in new[] { letter, digit, backspace })
+                keyPress.Invoke(Ui.Find<TextBox>(addingCost, "priceField"), new object[] { key });
             Assert.True(letter.Handled);
-            Assert.False(digit.Handled);
+            Assert.False(digit.Handled || backspace.Handled);
 
             Assert.Empty(AddCost(addingCost, "120", "такси"));
             Assert.Equal(DataBasic.categoryName[2] + "|120|такси", Ui.Sql(
