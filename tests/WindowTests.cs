@@ -9,11 +9,11 @@ using Xunit;
 
 namespace FinancialControl.Tests
 {
-    public class JobTests : IDisposable
+    public class WindowTests : IDisposable
     {
         Autorization autorization = new Autorization();
 
-        public JobTests()
+        public WindowTests()
         {
             autorization.Show();
         }
